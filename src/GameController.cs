@@ -451,6 +451,9 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void cleanUpGameObjects () {
+		removeMenu();
+		removeGameOverMenu();
+		removeLevelCompleteMenu();
 	}
 
 	private void getScreenEdges () {

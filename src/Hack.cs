@@ -42,7 +42,7 @@ public class Hack : BasicUI {
 		setPosition(); // Position label accordingly
 		setDigits(); // Instantiate digits
 		_state = State.GOLD; // Set colour defaults
-		setColour(_silver);
+		setColour(_gold);
 		_gc = GameObject.FindWithTag("GameController").GetComponent<GameController>();
 	}
 

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class Bomb : MonoBehaviour {
+	private SpriteRenderer _sr;
+	private Vector3 _startPos;
+	private bool _started;
+
+	void Awake () {
+		_sr = GetComponent<SpriteRenderer>();
+	}
+
+	void Start () {
+		_startPos = transform.position;
+		_started = true;
+	}
+
+	public void reset () {
+		if (_sr == null) {
+			_sr = GetComponent<SpriteRenderer>();
+		}
+		if (_sr != null) {
+			_sr.enabled = true;
+		}
+		if (_started) {
+			transform.position = _startPos;
+		}
+	}
+}
