@@ -1,5 +1,6 @@
 // Unity's part, and no more: builds the first scene and the prefabs (blank sprites), gives every
-// loaded scene a fresh camera, runs frames and carries out the typed commands.
+// loaded scene a fresh camera (and the story scenes their GAFVideo), runs frames and carries out
+// the typed commands.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -18,7 +19,12 @@ public class Host {
 		_realTime = realTime;
 		Engine.Reset("Main");
 		Application.platform = platform;
-		SceneManager.sceneLoaded += (scene, mode) => addCamera();
+		SceneManager.sceneLoaded += (scene, mode) => {
+			addCamera();
+			if (scene.name == "StoryOpen" || scene.name == "StoryClose") {
+				new GameObject("story").AddComponent<GAFVideo>();
+			}
+		};
 		addCamera();
 
 		GameObject digit = prefab("digit", null, 0, 0, 0.1f, 0.14f);
@@ -176,8 +182,10 @@ public class Host {
 		frames(1);
 	}
 
+	// A method of that name taking one argument for each word after it; else a public field.
 	private static void send(string[] w) {
 		GameObject go = find(w[1]);
+		FieldInfo field = null;
 		foreach (Component c in go.GetComponentsInChildren<Component>()) {
 			if (c.gameObject != go) {
 				continue;
@@ -187,21 +195,44 @@ public class Host {
 				if (m.Name != w[2] || ps.Length != w.Length - 3) {
 					continue;
 				}
-				object[] args = ps.Length == 0 ? new object[0] : new[] { argument(w[3], ps[0].ParameterType) };
+				object[] args = new object[ps.Length];
+				for (int i = 0; i < ps.Length; i++) {
+					args[i] = argument(w[i + 3], ps[i].ParameterType);
+				}
 				object result = m.Invoke(c, args);
 				if (m.ReturnType != typeof(void)) {
-					Console.WriteLine(w[1] + "." + w[2] + " = " + Convert.ToString(result, CultureInfo.InvariantCulture));
+					show(w, result);
 				}
 				return;
 			}
+			FieldInfo f = c.GetType().GetField(w[2], BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+			if (field == null && f != null && w.Length == 3) {
+				field = f;
+				show(w, f.GetValue(f.IsStatic ? null : c));
+			}
 		}
-		Console.WriteLine("no method " + w[2] + " on " + w[1]);
+		if (field == null) {
+			Console.WriteLine("no method " + w[2] + " on " + w[1]);
+		}
 	}
 
+	private static void show(string[] w, object value) {
+		Console.WriteLine(w[1] + "." + w[2] + " = " + (value == null ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture)));
+	}
+
+	// A number, x,y or x,y,z for a vector, the name of an object (its transform, or the object), else text.
 	private static object argument(string arg, Type type) {
 		float n;
 		if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out n)) {
 			return type.IsEnum ? Enum.ToObject(type, (int)n) : Convert.ChangeType(n, type, CultureInfo.InvariantCulture);
+		}
+		if (type == typeof(Vector2) || type == typeof(Vector3)) {
+			string[] p = arg.Split(',');
+			Vector3 v = new Vector3(number(p[0]), number(p[1]), p.Length > 2 ? number(p[2]) : 0);
+			return type == typeof(Vector2) ? (object)(Vector2)v : v;
+		}
+		if (type == typeof(string)) {
+			return arg;
 		}
 		GameObject go = find(arg);
 		return type == typeof(GameObject) ? (object)go : go.transform;

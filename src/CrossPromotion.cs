@@ -9,7 +9,7 @@ public class CrossPromotion : MonoBehaviour {
 
 	public bool crossPromotionCurrentlyDisplayed;
 
-	private string _moreGamesURL = "www.studio.example/mobile/?ref=beneaththeLighthouse";
+	private string _moreGamesURL = "www.studio.example/mobile/";
 
 	private void Awake () {
 		if (!instance) {

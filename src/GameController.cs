@@ -847,6 +847,7 @@ public class GameController : MonoBehaviour {
 
 		state = TITLE_MENU;
 		cleanUpGameObjects();
+		addTransition("Title");
 	}
 
 	public void restartGame () {

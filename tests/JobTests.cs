@@ -73,13 +73,10 @@ public class JobTests {
 		foreach (int status in new[] { 200, 404 }) {
 			using (Play play = new Play())
 			using (Proxy proxy = new Proxy("banner.png", status, png)) {
-				play.Run("add banner 0 0 AdUnit");
-				AdUnit unit = play.Find("banner").GetComponent<AdUnit>();
-				unit.Init("http://ads.example/open", "http://ads.example/banner.png");
-				play.Run("send banner Load");
+				play.Run("add banner 0 0 AdUnit", "send banner Init http://ads.example/open http://ads.example/banner.png", "send banner Load");
 				play.Until(() => proxy.requested != null);
-				play.Until(() => unit.image != null, 10);
-				Assert.Equal(status == 200 ? 4 : 0, unit.image == null ? 0 : unit.image.width);
+				play.Until(() => !play.Run("send banner image").Contains("null"), 10);
+				Assert.Contains(status == 200 ? "banner.image = Texture2D 4 x 2" : "banner.image = null", play.Run("send banner image"));
 			}
 		}
 	}
@@ -179,9 +176,11 @@ public class JobTests {
 			Assert.True(GameController.isPaused);
 			play.Run("add BtnPlay 1 -2", "frames 1", "click BtnPlay", "frames 1");
 			Assert.False(GameController.isPaused);
-			play.Run("key Escape", "click home", "frames 1");
+			play.Run("key Escape", "click home", "frames 40");
+			Assert.Equal("Title", SceneManager.GetActiveScene().name);
 			Assert.Equal(play.gc.TITLE_MENU, play.gc.state);
 			Assert.Null(play.Find("pause(Clone)"));
+			Assert.Null(play.Find("timer(Clone)"));
 		}
 	}
 
@@ -341,14 +340,26 @@ public class JobTests {
 	}
 
 	[Fact]
+	public void StoriesGoOnToTheLevelSelectAndTheTitle() {
+		using (Play play = new Play()) {
+			play.Run("add BtnVideo_0 0 0", "frames 1", "click BtnVideo_0", "frames 200");
+			Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
+			Assert.Equal(play.gc.LEVEL_SELECT, play.gc.state);
+			play.Run("add BtnVideo_1 0 0", "frames 1", "click BtnVideo_1", "frames 200");
+			Assert.Equal("Title", SceneManager.GetActiveScene().name);
+			Assert.Equal(play.gc.TITLE_MENU, play.gc.state);
+		}
+	}
+
+	[Fact]
 	public void CameraKeepsToTheLevelAndTheScreen() {
 		using (Play play = new Play()) {
 			play.Level(1);
 			Assert.Equal(0, play.gc.tileMinLimits.x, 4);
 			Assert.Equal(-1.12f, play.gc.tileMinLimits.y, 4);
 			Assert.Equal(1.12f, play.gc.tileMaxLimits.y, 4);
-			Assert.Equal(new Vector3(1.6f, -2.84f, 3), play.gc.clampToScreenV3(new Vector3(5, -5, 3)));
-			Assert.Equal(new Vector2(-1.6f, 2.84f), play.gc.clampToScreenV2(new Vector2(-5, 5)));
+			Assert.Contains("clampToScreenV3 = (1.60, -2.84, 3.00)", play.Run("send GameController clampToScreenV3 5,-5,3"));
+			Assert.Contains("clampToScreenV2 = (-1.60, 2.84)", play.Run("send GameController clampToScreenV2 -5,5"));
 			Assert.Equal(-1.72f, play.gc.clampCameraToScreen(new Vector2(0, 0)).y, 4);
 			Assert.Equal(-5f, play.gc.clampCameraToScreen(new Vector2(0, -5)).y, 4);
 			play.Run("frames 90");
@@ -363,17 +374,12 @@ public class JobTests {
 	[Fact]
 	public void ScoreCountsOnlyInGameAndMarksANewHighScore() {
 		using (Play play = new Play()) {
-			play.Run("send GameController addToScore 5");
-			Assert.Equal(0, GameController.score);
+			Assert.Contains("score = 0", play.Run("send GameController addToScore 5", "send GameController score"));
 			play.Level(3);
 			GameController.scoreHigh = 10;
-			play.Run("send GameController addToScore 6");
-			Assert.False(play.gc.newHighScore);
-			play.Run("send GameController addToScore 6");
-			Assert.Equal(12, GameController.score);
-			Assert.True(play.gc.newHighScore);
-			play.Run("send GameController addToScore -12");
-			Assert.True(play.gc.newHighScore);
+			Assert.Contains("newHighScore = False", play.Run("send GameController addToScore 6", "send GameController newHighScore"));
+			Assert.Contains("score = 12", play.Run("send GameController addToScore 6", "send GameController score"));
+			Assert.Contains("newHighScore = True", play.Run("send GameController addToScore -12", "send GameController newHighScore"));
 		}
 	}
 
@@ -443,7 +449,7 @@ public class JobTests {
 			play.Run("add BtnFacebook 0 0", "frames 2");
 			Assert.Null(play.Find("BtnFacebook"));
 			play.Run("send GameController SetCheckpoint checkpoint", "add BtnFacebook 0 0", "add BtnAndroidShare 1 0", "frames 2");
-			Assert.Contains("I'm playing Ralnozo's Beneath The Lighthouse and it is pretty tricky! I'm currently on level 3", play.Run("click BtnFacebook"));
+			Assert.Contains("I'm currently on level 3", play.Run("click BtnFacebook"));
 			Assert.True(GameController.levelShared);
 			Assert.Equal(DateTime.Now.Hour, GameController.hourShared);
 

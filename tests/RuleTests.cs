@@ -118,7 +118,7 @@ public class RuleTests {
 	[Theory]
 	[InlineData("BtnInApp", "RemoveAdsInApp: not bought (unpaid)")]
 	[InlineData("restore_purchase", "RestoreInApp: nothing to restore (unpaid)")]
-	[InlineData("buttonRalnozo", "Application.OpenURL: www.studio.example/mobile/?ref=beneaththeLighthouse")]
+	[InlineData("buttonRalnozo", "Application.OpenURL: www.studio.example/mobile/")]
 	[InlineData("skip", "Alex move on to the tilie scene")]
 	[InlineData("BtnVideo_2", "UnlockAchievement: batheinglory")]
 	[InlineData("cont_no", "TrackScreenView: Game Over <= Level 10")]

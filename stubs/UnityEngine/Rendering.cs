@@ -44,6 +44,10 @@ namespace UnityEngine {
 			this.width = width;
 			this.height = height;
 		}
+
+		public override string ToString() {
+			return "Texture2D " + width + " x " + height;
+		}
 	}
 
 	public class TextAsset : Object {
