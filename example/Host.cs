@@ -185,11 +185,8 @@ public class Host {
 	// A method of that name taking one argument for each word after it; else a public field.
 	private static void send(string[] w) {
 		GameObject go = find(w[1]);
-		FieldInfo field = null;
-		foreach (Component c in go.GetComponentsInChildren<Component>()) {
-			if (c.gameObject != go) {
-				continue;
-			}
+		Component[] own = Array.FindAll(go.GetComponentsInChildren<Component>(), c => c.gameObject == go);
+		foreach (Component c in own) {
 			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)) {
 				ParameterInfo[] ps = m.GetParameters();
 				if (m.Name != w[2] || ps.Length != w.Length - 3) {
@@ -205,15 +202,15 @@ public class Host {
 				}
 				return;
 			}
+		}
+		foreach (Component c in own) {
 			FieldInfo f = c.GetType().GetField(w[2], BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
-			if (field == null && f != null && w.Length == 3) {
-				field = f;
+			if (f != null && w.Length == 3) {
 				show(w, f.GetValue(f.IsStatic ? null : c));
+				return;
 			}
 		}
-		if (field == null) {
-			Console.WriteLine("no method " + w[2] + " on " + w[1]);
-		}
+		Console.WriteLine("no method " + w[2] + " on " + w[1]);
 	}
 
 	private static void show(string[] w, object value) {

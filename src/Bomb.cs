@@ -15,12 +15,7 @@ public class Bomb : MonoBehaviour {
 	}
 
 	public void reset () {
-		if (_sr == null) {
-			_sr = GetComponent<SpriteRenderer>();
-		}
-		if (_sr != null) {
-			_sr.enabled = true;
-		}
+		_sr.enabled = true;
 		if (_started) {
 			transform.position = _startPos;
 		}

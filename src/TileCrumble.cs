@@ -8,11 +8,6 @@ public class TileCrumble : MonoBehaviour {
 	}
 
 	public void resetTile () {
-		if (_sr == null) {
-			_sr = GetComponent<SpriteRenderer>();
-		}
-		if (_sr != null) {
-			_sr.enabled = true;
-		}
+		_sr.enabled = true;
 	}
 }

@@ -27,7 +27,7 @@ public class Play : IDisposable {
 
 	// A new start of the game, which reads the saved values back.
 	public void Restart(RuntimePlatform platform = RuntimePlatform.LinuxPlayer) {
-		PlayerPrefs.path = PlayerPrefs.path;
+		PlayerPrefs.path = PlayerPrefs.path; // drops the values held, so the file is read again
 		GameController.gameLevel = 0;
 		GameController.levelUnlocked = 1;
 		GameController.isPaused = GameController.gameComplete = GameController.bossLevel = GameController.levelShared = false;
