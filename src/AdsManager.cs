@@ -136,7 +136,7 @@ public class AdsManager : MonoBehaviour {
 					}else if(element2.Name=="display"){
 						displayMode = element2.InnerText == "onRestart" ? AdsDisplayMode.OnRestart : AdsDisplayMode.OnEndScreen;
 						if(element2.Attributes.GetNamedItem("delay") != null){
-							delayBeforeDisplayingAd = (float)float.Parse(element2.Attributes.GetNamedItem("delay").Value);
+							delayBeforeDisplayingAd = (float)float.Parse(element2.Attributes.GetNamedItem("delay").Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}else if(element2.Name=="enabled"){
 						enabled = (element2.InnerText=="true");
@@ -184,7 +184,7 @@ public class AdsManager : MonoBehaviour {
 	}
 
 	protected void DisplayAdsIfNeeded(){
-		if(AreAdsRemoved()){
+		if(AreAdsRemoved() || !enabled){
 			return;
 		}
 		if(mode == AdsMode.TimeBased){
@@ -264,7 +264,7 @@ public class AdsManager : MonoBehaviour {
 	/// endOfGameCount.
 	/// </summary>
 	protected bool ShouldLoadAd(){
-		if(AreAdsRemoved()){
+		if(AreAdsRemoved() || !enabled){
 			return false;
 		}
 		if(mode == AdsMode.TimeBased){

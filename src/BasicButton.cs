@@ -477,7 +477,7 @@ public class BasicButton : MonoBehaviour {
 			if (_gc.state != _gc.SCORES) {
 				SoundManager.PlaySFX(SoundManager.SFXTypes.btn_click, 1f, 1f, false, false);
 				if (GameSettings.getPlatform() == GameSettings.PlatformTypes.web) {
-					Application.OpenURL("www.studio.example/mobile/?ref=beneaththeLighthouse");
+					Application.OpenURL("https://www.studio.example/mobile/?ref=beneaththeLighthouse");
 					GameServices.TrackEvent("Cross Promo", "more Ralnozo clicked", "web");
 				} else {
 					CrossPromotion.instance.OpenMoreRalnozo();

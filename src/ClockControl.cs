@@ -99,14 +99,14 @@ public class ClockControl : MonoBehaviour {
 		int secs = 0;
 		
 		float tempNum = _curTime;
-		// Minutes are capped at 9. From 600 seconds on, the method returns before any digit is
-		// updated.
+		// Minutes are capped at 9. From 600 seconds on, the clock shows 9:59.
 		while (tempNum >= 60) {
 			tempNum -= 60;
 			mins += 1;
 			if (mins > 9) {
 				mins = 9;
-				return;	
+				tempNum = 59;
+				break;	
 			}
 		}
 		secs = Mathf.FloorToInt(tempNum);

@@ -40,8 +40,8 @@ public class Credits : MonoBehaviour {
 		if (master != null) {
 			_gc = master.GetComponent<GameController>();
 			_gc.state = _gc.CREDITS;
+			_gc.playGUISFX ();
 		}
-		_gc.playGUISFX ();
 		_sr = gameObject.GetComponent<SpriteRenderer>();
 		
 		_scrollDisabled = true;

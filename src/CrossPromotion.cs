@@ -9,7 +9,7 @@ public class CrossPromotion : MonoBehaviour {
 
 	public bool crossPromotionCurrentlyDisplayed;
 
-	private string _moreGamesURL = "www.studio.example/mobile/";
+	private string _moreGamesURL = "https://www.studio.example/mobile/";
 
 	private void Awake () {
 		if (!instance) {

@@ -294,7 +294,7 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
-	private void FixedUpdate () {
+	private void LateUpdate () {
 		if(Input.GetKeyDown(KeyCode.Escape)) {
 			if (state == TITLE_MENU) {
 				GameServices.ShowExitConfirm();
@@ -603,8 +603,8 @@ public class GameController : MonoBehaviour {
 		}
 		state = LEVEL_COMPLETE;
 
-		// Always sets levelUnlocked to the level after the current one.
-		levelUnlocked = gameLevel+1;
+		// levelUnlocked becomes the level after the current one, unless a later one is unlocked.
+		levelUnlocked = Mathf.Max(levelUnlocked, gameLevel+1);
 		SaveData.setLevelUnlocked(levelUnlocked);
 
 		if (gameLevel == 20 && !Achievements.getAchievement(Achievements.id_noturningback)) {
@@ -785,7 +785,8 @@ public class GameController : MonoBehaviour {
 		{
 			// The animation is placed from the player's transform, so it has to be created before
 			// the player is destroyed.
-			_gen.createPlayerDeathAnim(_player.transform, getCurrentWheel().GetComponent<WheelControl>());
+			GameObject wheel = getCurrentWheel();
+			_gen.createPlayerDeathAnim(_player.transform, wheel == null ? null : wheel.GetComponent<WheelControl>());
 			Destroy(_player);
 			_player = null;
 			if (AdsManager.instance.AreAdsRemoved() == false) {

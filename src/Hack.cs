@@ -91,14 +91,15 @@ public class Hack : BasicUI {
 		float tempTime = _curTime; // 0 Index time
 
 		// Minutes are removed 60 s at a time. Once a tenth minute is counted (600 s or more), the
-		// method returns before any digit changes, so the display stays as it was.
+		// display stops at 9:59.
 		while(tempTime >= 60.0f) { // Get minutes, set cap at 9
 			tempTime -= 60.0f;
 			mins++;
 
 			if(mins > 9) {
 				mins = 9;
-				return;
+				tempTime = 59;
+				break;
 			}
 		}
 

@@ -153,6 +153,10 @@ public class JobTests {
 			Assert.Equal("042", digits(timer));
 			Assert.Equal(silver, timer.GetComponent<SpriteRenderer>().color);
 			Assert.Equal(silver, timer.GetComponentsInChildren<NumberFrame>()[0].GetComponent<SpriteRenderer>().color);
+			play.Run("frames 18100");
+			play.Find("checkpoint").transform.position += new Vector3(1, 0, 0); // the next checkpoint
+			play.Run("send GameController SetCheckpoint checkpoint", "frames 1");
+			Assert.Equal("959", digits(timer));
 		}
 	}
 
@@ -222,6 +226,9 @@ public class JobTests {
 		using (Play play = new Play()) {
 			play.Level(12);
 			Vector3 start = play.Find("player").transform.position;
+			foreach (GameObject wheel in play.gen.wheels) {
+				wheel.GetComponent<WheelControl>().withPlayer = false; // fallen between the wheels
+			}
 			play.Run("send GameController playerDied", "frames 1");
 			Assert.True(GirlDeathControl.exists);
 			Assert.Null(play.Find("player"));
@@ -285,6 +292,11 @@ public class JobTests {
 			Assert.True(SaveData.getLevelUnlocked(21));
 			Assert.Equal(40f, GameController.GetLevelTime(20));
 			Assert.Equal(GameController.Award.SILVER, GameController.GetLevelAward(20));
+
+			play.Level(3);
+			GameController.levelUnlocked = 21; // levels up to 21 open, so level 3 is a replay
+			play.Run("send GameController levelComplete exit");
+			Assert.Equal(21, GameController.levelUnlocked);
 		}
 	}
 

@@ -118,7 +118,7 @@ public class RuleTests {
 	[Theory]
 	[InlineData("BtnInApp", "RemoveAdsInApp: not bought (unpaid)")]
 	[InlineData("restore_purchase", "RestoreInApp: nothing to restore (unpaid)")]
-	[InlineData("buttonRalnozo", "Application.OpenURL: www.studio.example/mobile/")]
+	[InlineData("buttonRalnozo", "Application.OpenURL: https://www.studio.example/mobile/")]
 	[InlineData("skip", "Alex move on to the tilie scene")]
 	[InlineData("BtnVideo_2", "UnlockAchievement: batheinglory")]
 	[InlineData("cont_no", "TrackScreenView: Game Over <= Level 10")]
@@ -134,7 +134,9 @@ public class RuleTests {
 	public void ClicksAreIgnoredWhileBlocked() {
 		using (Play play = new Play(RuntimePlatform.Android)) {
 			play.Run("add BtnMoreRalnozo 0 0", "add BtnInApp 0 1", "add lvl_5 0 -1 BasicButton LevelSelectButtonDisplay", "send lvl_5 setUp 5", "frames 1");
-			Assert.Contains("TrackEvent: Cross Promo / more Ralnozo clicked / mobile", play.Run("click BtnMoreRalnozo"));
+			string said = play.Run("click BtnMoreRalnozo");
+			Assert.Contains("Application.OpenURL: https://www.studio.example/mobile/", said);
+			Assert.Contains("TrackEvent: Cross Promo / more Ralnozo clicked / mobile", said);
 			Assert.Equal("", play.Run("click BtnInApp"));
 			play.Run("resume");
 			Assert.Contains("RemoveAdsInApp", play.Run("click BtnInApp"));
@@ -172,9 +174,9 @@ public class RuleTests {
 	}
 
 	[Fact]
-	public void ClocksSplitTheDigitsAndStopAtTenMinutes() {
+	public void ClocksSplitTheDigitsAndStopAtNineFiftyNine() {
 		using (Play play = new Play()) {
-			foreach ((float time, string shown) in new[] { (83.6f, "124"), (7f, "007"), (600f, "000") }) {
+			foreach ((float time, string shown) in new[] { (83.6f, "124"), (7f, "007"), (600f, "959") }) {
 				GameObject menu = Object.Instantiate(play.gc.levelCompleteMenuPF);
 				menu.GetComponent<LevelComplete>().setUp(GameController.Award.NONE, time);
 				play.Run("frames 1");

@@ -108,6 +108,7 @@ namespace UnityEngine {
 	public static class Mathf {
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int Max(int a, int b) { return Math.Max(a, b); }
 		// Halves go to the even neighbour, as Unity documents.
 		public static float Round(float f) { return (float)Math.Round(f); }
 	}
