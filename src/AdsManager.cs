@@ -136,7 +136,7 @@ public class AdsManager : MonoBehaviour {
 					}else if(element2.Name=="display"){
 						displayMode = element2.InnerText == "onRestart" ? AdsDisplayMode.OnRestart : AdsDisplayMode.OnEndScreen;
 						if(element2.Attributes.GetNamedItem("delay") != null){
-							delayBeforeDisplayingAd = (float)float.Parse(element2.Attributes.GetNamedItem("delay").Value, System.Globalization.CultureInfo.InvariantCulture);
+							delayBeforeDisplayingAd = float.Parse(element2.Attributes.GetNamedItem("delay").Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}else if(element2.Name=="enabled"){
 						enabled = (element2.InnerText=="true");

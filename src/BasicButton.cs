@@ -74,7 +74,7 @@ public class BasicButton : MonoBehaviour {
 			_gc = _master.GetComponent<GameController>();
 		}
 
-		_sr = transform.GetComponent<Renderer>() as SpriteRenderer;
+		_sr = GetComponent<SpriteRenderer>();
 		_sr.sprite = up_sprite;
 		_isOver = false;
 		_orgColor = _sr.color;

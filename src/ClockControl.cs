@@ -78,7 +78,7 @@ public class ClockControl : MonoBehaviour {
 		// Three digits: minutes, tens of seconds, ones. The shrinking offset places them at local
 		// x -0.07, 0.13 and 0.26.
 		for (int i = 0; i < 3; i++) {
-			GameObject digit = Instantiate(DigitPF) as GameObject;
+			GameObject digit = Instantiate(DigitPF);
 			NumberFrame nf = digit.GetComponent<NumberFrame>();
 			nf.show(0);
 			digit.transform.position = transform.position;

@@ -56,7 +56,7 @@ public class Credits : MonoBehaviour {
 	}
 	
 	private void CreateLevelButton(int i) {
-		GameObject levelButton = Instantiate(LevelButtonPF) as GameObject;
+		GameObject levelButton = Instantiate(LevelButtonPF);
 		levelButton.name = "lvl_" + i;
 		levelButton.GetComponent<LevelSelectButtonDisplay>().setUp(i);
 		

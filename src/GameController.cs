@@ -368,17 +368,17 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void addTransition (string toScene, bool shouldFadeOut = true, bool setToBack = false) {
-		GameObject trans = Instantiate(transitionPF) as GameObject;
+		GameObject trans = Instantiate(transitionPF);
 		trans.GetComponent<Transition>().setUp(toScene, shouldFadeOut, setToBack);
 	}
 
 	private void addInGameUI () {
 		
-		_timerUI = Instantiate(TimerPF) as GameObject;
+		_timerUI = Instantiate(TimerPF);
 		
 
 		if(gameLevel == 1) {
-			GameObject tut = Instantiate(tutorialPF) as GameObject;
+			GameObject tut = Instantiate(tutorialPF);
 			Vector3 tutPos = transform.position;
 
 			Transform wheel = _gen.wheels[0].transform;
@@ -639,7 +639,7 @@ public class GameController : MonoBehaviour {
 			updateAwards(award);
 		}
 
-		_levelCompleteMenu = Instantiate(levelCompleteMenuPF) as GameObject;
+		_levelCompleteMenu = Instantiate(levelCompleteMenuPF);
 		_levelCompleteMenu.GetComponent<LevelComplete>().setUp(award, timeTaken);
 
 		Destroy(_timerUI);
@@ -713,7 +713,7 @@ public class GameController : MonoBehaviour {
 		// Pauses through isPaused alone, without changing Time.timeScale, so Update stops but time
 		// keeps running.
 		isPaused = true;
-		_skipMenu = Instantiate(skipMenuPF) as GameObject;
+		_skipMenu = Instantiate(skipMenuPF);
 
 	}
 
@@ -821,7 +821,7 @@ public class GameController : MonoBehaviour {
 
 	private void addGameOverMenu () {
 		if (AdsManager.instance.AreAdsRemoved() == false) {
-			_gameOverMenu = Instantiate(gameOverMenuPF) as GameObject;
+			_gameOverMenu = Instantiate(gameOverMenuPF);
 		}		
 	}
 
@@ -862,7 +862,7 @@ public class GameController : MonoBehaviour {
 
 	private void addPauseMenu () {
 		if(_pauseMenu == null){
-			_pauseMenu = Instantiate(pausePF) as GameObject;
+			_pauseMenu = Instantiate(pausePF);
 		}
 	}
 

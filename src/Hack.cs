@@ -67,7 +67,7 @@ public class Hack : BasicUI {
 		float xPos = 0.2f; // Set position of digit
 
 		for(int i = 0; i < 3; i++) { // 0 = mins, 1, 2 = secs
-			GameObject digit = Instantiate(DigitPF) as GameObject;
+			GameObject digit = Instantiate(DigitPF);
 			NumberFrame frame = digit.GetComponent<NumberFrame>();
 			frame.show(0);
 			digit.transform.position = transform.position;
