@@ -292,8 +292,7 @@ public class BasicButton : MonoBehaviour {
 			// a name without "_<integer>" throws.
 			string[] id_string = {"_"};
 			string[] split = gameObject.name.Split(id_string, System.StringSplitOptions.None);
-			int l = Int32.Parse(split[1]);
-			GameController.gameLevel = l;
+			GameController.gameLevel = Int32.Parse(split[1]);
 			_gc.addTransition("Game", true, false);
 
 		// STORY VIDEO BUTTON

@@ -149,8 +149,7 @@ public class GameController : MonoBehaviour {
 				awards.Add(Award.NONE);
 			}
 
-			float supposedTime = SaveData.getLevelTime(i + 1);
-			lvlTimes.Add(supposedTime);
+			lvlTimes.Add(SaveData.getLevelTime(i + 1));
 		}
 
 
@@ -979,8 +978,8 @@ public class GameController : MonoBehaviour {
 
 		// Same time and award recording as addLevelCompleteMenu, since the boss ending uses a
 		// different completion path.
-		float tt = Mathf.Round(_timerUI.GetComponent<TimerInGame>().getTimeTaken());
-		updateLevelTime(tt);
+		float timeTaken = Mathf.Round(_timerUI.GetComponent<TimerInGame>().getTimeTaken());
+		updateLevelTime(timeTaken);
 		GameController.Award newAward = _timerUI.GetComponent<TimerInGame>().GetAward();
 		if (newAward != Award.NONE) {
 			updateAwards(newAward);
@@ -991,7 +990,7 @@ public class GameController : MonoBehaviour {
 
 	public void panCameraToTop(){
 		Camera.main.GetComponent<CameraControl>().holdCameraPos(1);
-		BossCameraMovment cameraPanning = gameObject.AddComponent<BossCameraMovment>();
+		gameObject.AddComponent<BossCameraMovment>();
 	}
 
 	public void ExternalQuit () {
