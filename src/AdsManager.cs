@@ -120,42 +120,42 @@ public class AdsManager : MonoBehaviour {
 		SortedDictionary <int, int> frequencyEntries = new SortedDictionary<int, int>();
 		SortedDictionary <int, int> startEntries = new SortedDictionary<int, int>();
 		
-		foreach (XmlNode element1 in ads.ChildNodes){
+		foreach (XmlNode element in ads.ChildNodes){
 
-			if(element1.Name == "config"){
+			if(element.Name == "config"){
 				// A config whose platform attribute names another platform is skipped. One without
 				// the attribute applies everywhere, and later elements overwrite earlier values.
-				if(element1.Attributes.GetNamedItem("platform") != null && element1.Attributes.GetNamedItem("platform").Value != platformFilter){
+				if(element.Attributes.GetNamedItem("platform") != null && element.Attributes.GetNamedItem("platform").Value != platformFilter){
 					continue;
 				}
-				foreach (XmlNode element2 in element1.ChildNodes) {
-					if(element2.Name=="mode"){
+				foreach (XmlNode setting in element.ChildNodes) {
+					if(setting.Name=="mode"){
 						// Any text except "time" selects GameBased; likewise any text except
 						// "onRestart" selects OnEndScreen.
-						mode = element2.InnerText == "time" ? AdsMode.TimeBased : AdsMode.GameBased;
-					}else if(element2.Name=="display"){
-						displayMode = element2.InnerText == "onRestart" ? AdsDisplayMode.OnRestart : AdsDisplayMode.OnEndScreen;
-						if(element2.Attributes.GetNamedItem("delay") != null){
-							delayBeforeDisplayingAd = float.Parse(element2.Attributes.GetNamedItem("delay").Value, System.Globalization.CultureInfo.InvariantCulture);
+						mode = setting.InnerText == "time" ? AdsMode.TimeBased : AdsMode.GameBased;
+					}else if(setting.Name=="display"){
+						displayMode = setting.InnerText == "onRestart" ? AdsDisplayMode.OnRestart : AdsDisplayMode.OnEndScreen;
+						if(setting.Attributes.GetNamedItem("delay") != null){
+							delayBeforeDisplayingAd = float.Parse(setting.Attributes.GetNamedItem("delay").Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
-					}else if(element2.Name=="enabled"){
-						enabled = (element2.InnerText=="true");
-					}else if(element2.Name=="useAppleAds"){
-						useAppleAds = (element2.InnerText=="true");
-					}else if(element2.Name=="start"){
+					}else if(setting.Name=="enabled"){
+						enabled = (setting.InnerText=="true");
+					}else if(setting.Name=="useAppleAds"){
+						useAppleAds = (setting.InnerText=="true");
+					}else if(setting.Name=="start"){
 						int session = 0;//if it haves no session = default, so any session
-						if(element2.Attributes.GetNamedItem("session") != null){
-							session = int.Parse(element2.Attributes.GetNamedItem("session").Value);
+						if(setting.Attributes.GetNamedItem("session") != null){
+							session = int.Parse(setting.Attributes.GetNamedItem("session").Value);
 						}
 						// A repeated session value among start or frequency entries makes Add
 						// throw.
-						startEntries.Add(session, int.Parse(element2.InnerText));						
-					}else if(element2.Name=="frequency"){
+						startEntries.Add(session, int.Parse(setting.InnerText));						
+					}else if(setting.Name=="frequency"){
 						int session = 0;//if it haves no session = default, so any session
-						if(element2.Attributes.GetNamedItem("session") != null){
-							session = int.Parse(element2.Attributes.GetNamedItem("session").Value);
+						if(setting.Attributes.GetNamedItem("session") != null){
+							session = int.Parse(setting.Attributes.GetNamedItem("session").Value);
 						}
-						frequencyEntries.Add(session, int.Parse(element2.InnerText));
+						frequencyEntries.Add(session, int.Parse(setting.InnerText));
 					}
 				}
 			}

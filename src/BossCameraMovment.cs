@@ -47,10 +47,10 @@ public class BossCameraMovment : MonoBehaviour {
 	}
 
 	private void panCameraToTop() {
-		Vector3 vec3 = _gen.wheels[_index].transform.position;
+		Vector3 wheelPos = _gen.wheels[_index].transform.position;
 		_target = Camera.main.transform.position;
-		_target.x = vec3.x;
-		_target.y = vec3.y;
+		_target.x = wheelPos.x;
+		_target.y = wheelPos.y;
 		Camera.main.GetComponent<CameraControl>().setBossTopWheelPos(new Vector2(_target.x, _target.y));
 		_index -= 1;
 		if (_index < 0) {

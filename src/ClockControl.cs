@@ -119,23 +119,23 @@ public class ClockControl : MonoBehaviour {
 		}
 		if (secs != _secs) {
 			_secs = secs;
-			int f1 = 0;
-			int f2 = 0;
+			int tens = 0;
+			int ones = 0;
 			string s = secs.ToString();
 			// Splits the seconds into tens and ones, e.g. 7 gives 0 and 7, and 42 gives 4 and 2.
 			if (s.Length < 2) {
-				f2 = secs;
+				ones = secs;
 			} else {
 				char c = s[0];
-				f1 = int.Parse(c.ToString());
+				tens = int.Parse(c.ToString());
 				c = s[1];
-				f2 = int.Parse(c.ToString());
+				ones = int.Parse(c.ToString());
 			}
 			
 			NumberFrame nf1 = _digits[1].GetComponent<NumberFrame>();
 			NumberFrame nf2 = _digits[2].GetComponent<NumberFrame>();
-			nf1.show(f1);
-			nf2.show(f2);
+			nf1.show(tens);
+			nf2.show(ones);
 		}
 	}
 }

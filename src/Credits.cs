@@ -148,17 +148,17 @@ public class Credits : MonoBehaviour {
 		// half a height of the origin, giving an endless backdrop.
 		if (!_sr.enabled) {
 			//move background image up and down
-			Vector3 delta = _bg.transform.position;
-			Vector3 ldel = _bg.transform.localPosition;
+			Vector3 bgPos = _bg.transform.position;
+			Vector3 bgLocalPos = _bg.transform.localPosition;
 			
 			float dy = bgSprite.bounds.size.y;
 			
-			if (delta.y > dy * 0.5f) {
-				ldel.y -= dy;
-				_bg.transform.localPosition = ldel;
-			} else if (delta.y < -dy * 0.5f) {
-				ldel.y += dy;
-				_bg.transform.localPosition = ldel;
+			if (bgPos.y > dy * 0.5f) {
+				bgLocalPos.y -= dy;
+				_bg.transform.localPosition = bgLocalPos;
+			} else if (bgPos.y < -dy * 0.5f) {
+				bgLocalPos.y += dy;
+				_bg.transform.localPosition = bgLocalPos;
 			}
 		}
 		

@@ -16,9 +16,9 @@ public class GameOver : BasicUI {
 		transform.position = lp;
 		_sr.enabled = false;
 		
-		SpriteRenderer[] i = gameObject.GetComponentsInChildren<SpriteRenderer>();
-		foreach (SpriteRenderer ii in i) {
-			ii.enabled = false;
+		SpriteRenderer[] childRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
+		foreach (SpriteRenderer childRenderer in childRenderers) {
+			childRenderer.enabled = false;
 		}
 	}
 	
@@ -31,9 +31,9 @@ public class GameOver : BasicUI {
 			if (_wait <= 0) {
 				_sr.enabled = true;
 				
-				SpriteRenderer[] i = gameObject.GetComponentsInChildren<SpriteRenderer>();
-				foreach (SpriteRenderer ii in i) {
-					ii.enabled = true;
+				SpriteRenderer[] childRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
+				foreach (SpriteRenderer childRenderer in childRenderers) {
+					childRenderer.enabled = true;
 				}
 			}
 		}
