@@ -54,10 +54,7 @@ public class Hack : BasicUI {
 	
 	private void setPosition() {
 		Vector3 topLeft = Camera.main.ViewportToWorldPoint(new Vector3(0, 1)); // Get world position of top left corner
-		float xPos = topLeft.x; // Set position of label
-		float yPos = topLeft.y;
-		Vector3 newPos = new Vector3(xPos + _margin.x, yPos - _margin.y, 0);
-		transform.position = newPos;
+		transform.position = new Vector3(topLeft.x + _margin.x, topLeft.y - _margin.y, 0); // Set position of label
 	}
 	
 	private void setDigits() {
